@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// One generated answer part plus the panels that encode it; clueInput holds what the next layer
+/// encodes, and becomes an object[] once a layer emits several values.
+/// </summary>
+public class Clue
+{
+    public enum ClueType
+    {
+        Sector, System, Planet, Location, NumClues
+    }
+
+    public ClueType clueType;
+    public System.Object clueInput;
+    private List<CluePanel> linkedPanel;
+    public string clueContents;
+
+    public void AddCluePanel(CluePanel cluePanel)
+    {
+        if(linkedPanel == null) { linkedPanel = new List<CluePanel>(); }
+        linkedPanel.Add(cluePanel);
+    }
+
+    public void SetCluePanels(List<CluePanel> newPanels)
+    {
+        linkedPanel = newPanels;
+    }
+
+    /// <summary>
+    /// Indices past the end clamp to the last panel, so a single-panel clue serves every index; an
+    /// empty list would still throw.
+    /// </summary>
+    public CluePanel GetPanel(int index)
+    {
+        if (linkedPanel == null) { return null; }
+        index = Mathf.Min(index, linkedPanel.Count - 1);
+        return linkedPanel[index];
+    }
+
+    public void SetPanel(int index, CluePanel panel)
+    {
+        if(linkedPanel == null) { Debug.LogError("Shuoldn't be here??"); }
+        linkedPanel[index] = panel;
+    }
+
+    public CluePanel[] GetCluePanels()
+    {
+        return linkedPanel.ToArray();
+    }
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Game-over screen offering quit or retry of the current scene.
+/// </summary>
+public class GameOverPanel : BasePanel
+{
+    public Button quitButton, retryButton;
+
+    protected override void Start()
+    {
+        base.Start();
+        quitButton.onClick.AddListener(HandleQuitClicked);
+        retryButton.onClick.AddListener(HandleRetryClicked);
+    }
+
+    private void OnDestroy()
+    {
+        quitButton.onClick.RemoveListener(HandleQuitClicked);
+        retryButton.onClick.RemoveListener(HandleRetryClicked);
+    }
+
+    void HandleQuitClicked()
+    {
+        // Scene index 1 is the quit destination in the build order.
+        SceneManager.LoadScene(1);
+    }
+
+    void HandleRetryClicked()
+    {
+        // Reloading the active scene starts the run over from a fresh state.
+        SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
+    }
+}
