@@ -130,7 +130,7 @@ namespace MapPanel
                 HandleAltitudeUp();
         }
 
-        public static string GenerateRandomPlanet(string systemName, int index)
+        public static string GenerateRandomPlanet(string systemName, int index = -1)
         {
             // The global Unity random state is saved here and restored below, so the seeding here
             // doesn't change the random sequence other code sees.

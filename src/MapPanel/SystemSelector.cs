@@ -88,7 +88,7 @@ namespace MapPanel
         /// seeded from both. An index of -1 picks a slot the same way UpdateSector does, so it
         /// names a system that is actually shown.
         /// </summary>
-        public static string GenerateSystemName(string sectorName, int index)
+        public static string GenerateSystemName(string sectorName, int index = -1)
         {
             // Saves the global Unity random state so reseeding here leaves other random users
             // unaffected. It is restored just before returning.
