@@ -265,7 +265,7 @@ public class TriangulationPanel : CluePanel {
         }
 
         inputOutputDict.Add(input[0] + input[1] + input[2], output);
-        rawInput = input;
+        rawInput = input[0] + input[1] + input[2];
         
         Debug.Log(input[0] + input[1] + input[2] + " : " + output);
         
