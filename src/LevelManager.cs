@@ -185,8 +185,7 @@ public class LevelManager : SingletonMonobehaviour<LevelManager>
             allocations -= planetAbstraction;
             Debug.Log(allocations);
 
-            // Sector and System both use sectorAbstraction, and locationAbstraction is only
-            // subtracted from the budget; each later draw still uses the value before it.
+            // Each part takes its own draw; each later draw comes from what the earlier ones left.
             ClueGroup[] clueGroups = new ClueGroup[]
             {
             new ClueGroup()
@@ -196,17 +195,17 @@ public class LevelManager : SingletonMonobehaviour<LevelManager>
             },
             new ClueGroup()
             {
-                abstractions = sectorAbstraction,
+                abstractions = systemAbstraction,
                 clueType = Clue.ClueType.System
             },
             new ClueGroup()
             {
-                abstractions = systemAbstraction,
+                abstractions = planetAbstraction,
                 clueType = Clue.ClueType.Planet
             },
             new ClueGroup()
             {
-                abstractions = planetAbstraction,
+                abstractions = locationAbstraction,
                 clueType = Clue.ClueType.Location
             }
             };
@@ -301,14 +300,18 @@ public class LevelManager : SingletonMonobehaviour<LevelManager>
     }
 
     /// <summary>
-    /// At zero chances every panel locks, and GameOver is unlocked before Show since Show ignores
-    /// locked panels.
+    /// At zero chances the high scores are saved, every panel locks, and GameOver is unlocked before
+    /// Show since Show ignores locked panels.
     /// </summary>
     public void LoseRun()
     {
         SingletonMonobehaviour<PanelManager>.Instance.Chances.ReduceChances();
         if (SingletonMonobehaviour<PanelManager>.Instance.Chances.remainingChances <= 0)
         {
+            // The run is over: keep its high scores, counting missions as the chances panel does.
+            SingletonMonobehaviour<GameManager>.Instance.SaveRunsHighScore(currentRun - 1);
+            SingletonMonobehaviour<GameManager>.Instance.SaveNetWorthHighScore((int)SingletonMonobehaviour<PanelManager>.Instance.NetWorth.Money);
+            SingletonMonobehaviour<GameManager>.Instance.SavePeopleSavedHighScore(peopleSaved);
             SingletonMonobehaviour<PanelManager>.Instance.LockAllPanels();
             SingletonMonobehaviour<PanelManager>.Instance.GameOver.Unlock();
             SingletonMonobehaviour<PanelManager>.Instance.GameOver.Show();
