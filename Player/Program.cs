@@ -59,6 +59,7 @@ public static class Program
                     if (!Enum.TryParse<KeyCode>(rest, out var key) || key == KeyCode.None) return "no such key: " + rest + "\n";
                     Engine.KeysDown.Add(key);
                     if (key == KeyCode.Return) events.Submit();
+                    if (key == KeyCode.Backspace) events.Erase();
                     Engine.Frame();
                     return "";
                 case "type": return events.Type(rest) ? "" : "no input field is selected\n";

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static float timeScale { get => Engine.timeScale; set => Engine.timeScale = value; }
     }
 
-    public enum KeyCode { None, Tab, Return, Escape, Period }
+    public enum KeyCode { None, Backspace, Tab, Return, Escape, Period }
 
     public static class Input
     {

@@ -132,6 +132,12 @@ namespace TMPro
 
         internal override void OnDeselect() => onDeselect.Invoke(content);
 
+        internal void Erase()
+        {
+            if (caret == 0) return;
+            content = content.Remove(--caret, 1);
+        }
+
         internal void Type(string typed)
         {
             content = content.Insert(caret, typed);
@@ -224,6 +230,9 @@ namespace UnityEngine.EventSystems
 
         /// <summary>Return in the selected input field submits it.</summary>
         public void Submit() { var field = Field; if (field != null) Engine.Guard(() => field.onSubmit.Invoke(field.text)); }
+
+        /// <summary>Backspace in the selected input field erases the character before its caret.</summary>
+        public void Erase() { Field?.Erase(); }
 
         /// <summary>Typed text goes into the selected input field at its caret.</summary>
         public bool Type(string text) { var field = Field; field?.Type(text); return field != null; }
