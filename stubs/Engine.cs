@@ -24,9 +24,6 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         public static int ActiveScene { get; private set; } = -1;
 
-        /// <summary>Script errors logged since boot, as Unity's console would count them.</summary>
-        public static int Errors { get; private set; }
-
         /// <summary>Where PlayerPrefs and screenshots go; PERSISTENT_DATA_PATH overrides the default.</summary>
         public static string DataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH")
             ?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Dispatch");
@@ -55,7 +52,7 @@ namespace UnityEngine
         {
             foreach (var go in Roots) DestroyNow(go);
             sceneRoots.Clear(); keptRoots.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear();
-            time = 0; frameCount = 0; timeScale = 1f; Errors = 0; QuitRequested = false;
+            time = 0; frameCount = 0; timeScale = 1f; QuitRequested = false;
             KeysDown.Clear(); Axes.Clear(); MousePosition = Vector3.zero; ScrollDelta = Vector2.zero;
             PlayerPrefs.Load();
             pendingScene = 0;
@@ -277,11 +274,7 @@ namespace UnityEngine
             catch (Exception e) { Log(e); }
         }
 
-        static void Log(Exception e)
-        {
-            Errors++;
-            Console.Error.WriteLine(e);
-        }
+        static void Log(Exception e) => Console.Error.WriteLine(e);
 
         internal static IEnumerable<FieldInfo> SerializedFields(Type type)
         {

@@ -28,7 +28,6 @@ namespace UnityEngine
             float m = d.magnitude;
             return m <= maxDelta || m == 0 ? target : current + d / m * maxDelta;
         }
-        public override string ToString() => $"({x:0.0}, {y:0.0})";
     }
 
     public struct Vector3
@@ -77,10 +76,6 @@ namespace UnityEngine
                 : hp < 4 ? new[] { 0f, x, c } : hp < 5 ? new[] { x, 0f, c } : new[] { c, 0f, x };
             return new Color(rgb[0] + m, rgb[1] + m, rgb[2] + m);
         }
-        public static bool operator ==(Color p, Color q) => p.r == q.r && p.g == q.g && p.b == q.b && p.a == q.a;
-        public static bool operator !=(Color p, Color q) => !(p == q);
-        public override bool Equals(object o) => o is Color c && c == this;
-        public override int GetHashCode() => (r, g, b, a).GetHashCode();
         /// <summary>What the text screen prints: #RRGGBB, with AA appended when not opaque.</summary>
         public override string ToString()
         {
@@ -93,7 +88,6 @@ namespace UnityEngine
     {
         public static float Abs(float f) => Math.Abs(f);
         public static float Sign(float f) => f >= 0 ? 1f : -1f;
-        public static float Min(float a, float b) => Math.Min(a, b);
         public static int Min(int a, int b) => Math.Min(a, b);
         public static float Max(float a, float b) => Math.Max(a, b);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
