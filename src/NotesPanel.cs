@@ -62,6 +62,7 @@ public class NotesPanel : BasePanel
     {
         // Clearing leaves one empty bullet so new typing still starts as a list item.
         inputField.text = "• ";
+        confirmingClearTimer = 0;
         confirmClear.gameObject.SetActive(false);
         clearNotesButtonText.text = "Clear All Notes";
     }

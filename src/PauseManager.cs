@@ -38,7 +38,7 @@ public class PauseManager : SingletonMonobehaviour<PauseManager> {
 
 		trackRecordText.text = "CURRENT TRACK RECORD:\n<size=75%>"
 		                       + "Lives Saved:\t\t" + LevelManager.Instance.PeopleSaved + "\n"
-		                       + "Missions:\t\t\t" + LevelManager.Instance.CurrentRun + "\n" 
+		                       + "Missions:\t\t\t" + (LevelManager.Instance.CurrentRun - 1) + "\n" 
                                + "Penalties:\t\t\t" + (3 - PanelManager.Instance.Chances.remainingChances) + "/3\n"
                                + "</size>\nNet Worth:\n<color=#0F5>$" + PanelManager.Instance.NetWorth.Money;
 		// Format strings use XXX and YYY as placeholders. Formats without one of them leave that

@@ -112,7 +112,8 @@ public class LevelTests
         string time = Play.Text("Timer/Time");
         Play.Do("wait 1.5");
         Assert.Equal(time, Play.Text("Timer/Time"));
-        Assert.StartsWith("CURRENT TRACK RECORD:\\n<size=75%>Lives Saved:\t\t0\\nMissions:\t\t\t4", Play.Text("Pause/TrackRecord"));
+        string missions = Regex.Match(Play.Text("Chances/Record"), @"Missions:\t\t(\d+)").Groups[1].Value;
+        Assert.StartsWith("CURRENT TRACK RECORD:\\n<size=75%>Lives Saved:\t\t0\\nMissions:\t\t\t" + missions + "\\n", Play.Text("Pause/TrackRecord"));
         Assert.StartsWith("Inspirational Quote: ", Play.Text("Pause/Quote"));
         Assert.StartsWith("00:01.5", Play.Text("Pause/TimeWasted"));
         Play.Do("key Escape", "wait 0.5");

@@ -22,7 +22,9 @@ public class WindowTests
         Play.Do("click Notes/Confirm");
         Assert.Equal("• ", Play.Text("Notes/Text"));
         Assert.False(Play.Shown("Notes/Confirm"));
-        Play.Do("click Notes/Clear", "wait 3.1");
+        Play.Do("click Notes/Clear");
+        Assert.True(Play.Shown("Notes/Confirm"));
+        Play.Do("wait 3.1");
         Assert.False(Play.Shown("Notes/Confirm"));
         Assert.Equal("Clear All Notes", Play.Text("Notes/Clear/Label"));
         Play.Do("click Notes/Clear", "click Notes/Clear");
