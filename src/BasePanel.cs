@@ -32,6 +32,7 @@ public class BasePanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     protected virtual void OnDisable()
     {
+        if (header == null) { return; }
         header.OnPointerUpEvent -= StopDrag;
         header.OnPointerDownEvent -= StartDrag;
     }

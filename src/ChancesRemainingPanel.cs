@@ -15,13 +15,14 @@ public class ChancesRemainingPanel : BasePanel
     public TextMeshProUGUI displayText;
 
     private Coroutine? flashAnim;
+    private Color startColor;
     public void ReduceChances()
     {
         remainingChances--;
         UpdateText();
-        // Stops any running flash first so two coroutines never fight over panelBG.color and the
-        // captured start colour stays the real one.
-        if (flashAnim != null) StopCoroutine(flashAnim);
+        // Stops any running flash first and restores its start colour, so two coroutines never
+        // fight over panelBG.color and the next flash captures the real one, not a red frame.
+        if (flashAnim != null) { StopCoroutine(flashAnim); panelBG.color = startColor; }
         flashAnim = StartCoroutine(FlashPanel());
     }
     public void UpdateText()
@@ -34,7 +35,7 @@ public class ChancesRemainingPanel : BasePanel
     }
     IEnumerator FlashPanel()
     {
-        var startColor = panelBG.color;
+        startColor = panelBG.color;
         var timer = 0f;
         while (timer < 1f)
         {

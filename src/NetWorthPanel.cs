@@ -9,6 +9,7 @@ public class NetWorthPanel : BasePanel
 {
     private float totalMoney;
     private float displayedMoney;
+    private Coroutine moneyAnim;
     public TextMeshProUGUI displayText;
 
     public float Money => totalMoney;
@@ -17,9 +18,10 @@ public class NetWorthPanel : BasePanel
     {
         totalMoney += money;
         Show();
-        // A new add during an animation starts a second coroutine; the later one ends last and
-        // sets the final total.
-        StartCoroutine(AnimateMoney());
+        // A new add during an animation stops the running count, so only one coroutine writes the
+        // text; the new one counts on from the shown value.
+        if (moneyAnim != null) StopCoroutine(moneyAnim);
+        moneyAnim = StartCoroutine(AnimateMoney());
         PanelManager.Instance.PanelClicked(this);
     }
 
