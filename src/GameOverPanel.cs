@@ -24,8 +24,7 @@ public class GameOverPanel : BasePanel
 
     void HandleQuitClicked()
     {
-        // Scene index 1 is the quit destination in the build order.
-        SceneManager.LoadScene(1);
+        SceneManager.LoadScene((int)SceneIndices.MainMenu);
     }
 
     void HandleRetryClicked()

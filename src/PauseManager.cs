@@ -76,8 +76,7 @@ public class PauseManager : SingletonMonobehaviour<PauseManager> {
 		// frozen.
 		Unpause();
 
-		// Build index 1 is treated as the main menu.
-		SceneManager.LoadScene (1);
+		SceneManager.LoadScene ((int)SceneIndices.MainMenu);
 	}
 
 	// Restart game
