@@ -136,7 +136,7 @@ public class BinarySwitchesPanel : CluePanel
         inputOutputDict.Add(sequence, output);
         rawInput = sequence;
         Debug.Log($"generated {sequence} : {output}");
-        string finalSequence = string.Copy(sequence);
+        string finalSequence = sequence;
         // 40% chance to mask one bit, and 20% of those mask another; both may hit the same index.
         if (UnityEngine.Random.value > 0.6f)
         {

@@ -236,7 +236,7 @@ public class LevelManager : SingletonMonobehaviour<LevelManager>
                 SingletonMonobehaviour<PanelManager>.Instance.Timer.Show();
                 // Per-clue time falls linearly from max to min over runs 0–10 and stays at min
                 // after; run 5 gets the midpoint.
-                SingletonMonobehaviour<PanelManager>.Instance.Timer.SetTime(Mathf.Lerp(maxTimePerClue, minTimePerClue, (float)currentRun/10f)*clues.Count);
+                SingletonMonobehaviour<PanelManager>.Instance.Timer.SetTime(Mathf.Lerp(maxTimePerClue, minTimePerClue, currentRun/10f)*clues.Count);
             }
         }
         // Incremented after building, so CurrentRun during a run is already the next index.

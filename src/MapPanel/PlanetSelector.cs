@@ -235,7 +235,7 @@ namespace MapPanel
                 // Mouse movement builds up speed instead of setting the value directly, and it
                 // starts again from zero on each press. The speed also sets the text's shake
                 // offset, clamped to ±40.
-                inputAcceleration += (float)move * Time.deltaTime * 30;
+                inputAcceleration += move * Time.deltaTime * 30;
                 // Only one dial changes per frame. Longitude takes priority, then latitude, then
                 // altitude.
                 if (longitudeHeld)
