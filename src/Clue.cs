@@ -14,18 +14,18 @@ public class Clue
 
     public ClueType clueType;
     public System.Object clueInput;
-    private List<CluePanel> linkedPanel;
+    private List<CluePanel> linkedPanels;
     public string clueContents;
 
     public void AddCluePanel(CluePanel cluePanel)
     {
-        if(linkedPanel == null) { linkedPanel = new List<CluePanel>(); }
-        linkedPanel.Add(cluePanel);
+        if(linkedPanels == null) { linkedPanels = new List<CluePanel>(); }
+        linkedPanels.Add(cluePanel);
     }
 
     public void SetCluePanels(List<CluePanel> newPanels)
     {
-        linkedPanel = newPanels;
+        linkedPanels = newPanels;
     }
 
     /// <summary>
@@ -34,19 +34,19 @@ public class Clue
     /// </summary>
     public CluePanel GetPanel(int index)
     {
-        if (linkedPanel == null) { return null; }
-        index = Mathf.Min(index, linkedPanel.Count - 1);
-        return linkedPanel[index];
+        if (linkedPanels == null) { return null; }
+        index = Mathf.Min(index, linkedPanels.Count - 1);
+        return linkedPanels[index];
     }
 
     public void SetPanel(int index, CluePanel panel)
     {
-        if(linkedPanel == null) { Debug.LogError("Shuoldn't be here??"); }
-        linkedPanel[index] = panel;
+        if(linkedPanels == null) { Debug.LogError("Shuoldn't be here??"); }
+        linkedPanels[index] = panel;
     }
 
     public CluePanel[] GetCluePanels()
     {
-        return linkedPanel.ToArray();
+        return linkedPanels.ToArray();
     }
 }

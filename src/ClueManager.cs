@@ -55,9 +55,9 @@ public class ClueManager : SingletonMonobehaviour<ClueManager>
                     // GetPanel clamps its index, so entry i beyond the panel count links to the
                     // last panel.
                     object rawOutput = cluePanel.Init(newClue.GetPanel(i), currentClues[i]);
-                    if (rawOutput is object[] rawOutputs1)
+                    if (rawOutput is object[] panelOutputs)
                     {
-                        foreach (var p in rawOutputs1)
+                        foreach (var p in panelOutputs)
                         {
                             rawOutputs.Add(p);
                         }

@@ -22,8 +22,8 @@ public class GameManager : SingletonMonobehaviour<GameManager>
         {
             return;
         }
-        int newscore = GetRunsHighScore();
-        if (runs > newscore)
+        int highScore = GetRunsHighScore();
+        if (runs > highScore)
         {
             PlayerPrefs.SetInt("Runs", runs);
         }
@@ -41,8 +41,8 @@ public class GameManager : SingletonMonobehaviour<GameManager>
         {
             return;
         }
-        int newscore = GetNetWorthHighScore();
-        if (money > newscore)
+        int highScore = GetNetWorthHighScore();
+        if (money > highScore)
         {
             PlayerPrefs.SetInt("Money", money);
         }
@@ -60,8 +60,8 @@ public class GameManager : SingletonMonobehaviour<GameManager>
         {
             return;
         }
-        int newscore = GetPeopleSavedHighScore();
-        if (people > newscore)
+        int highScore = GetPeopleSavedHighScore();
+        if (people > highScore)
         {
             PlayerPrefs.SetInt("People", people);
         }

@@ -350,12 +350,12 @@ namespace MapPanel
             button.GetChild(0).gameObject.SetActive(true);
 
             // get target name
-            string _planetName = button.GetChild(1).GetComponent<TextMeshProUGUI>().text;
-            this.currentPlanetName = _planetName;
+            string planetName = button.GetChild(1).GetComponent<TextMeshProUGUI>().text;
+            this.currentPlanetName = planetName;
             // get data
-            UnityEngine.Random.InitState(_planetName.GetHashCode());
+            UnityEngine.Random.InitState(planetName.GetHashCode());
 
-            planetInfoText.text = "<b>" + _planetName + "</b>: " + civilization[UnityEngine.Random.Range(0, civilization.Length)] + " " + weathers[UnityEngine.Random.Range(0, weathers.Length)] + " " + planetType[UnityEngine.Random.Range(0, planetType.Length)] +
+            planetInfoText.text = "<b>" + planetName + "</b>: " + civilization[UnityEngine.Random.Range(0, civilization.Length)] + " " + weathers[UnityEngine.Random.Range(0, weathers.Length)] + " " + planetType[UnityEngine.Random.Range(0, planetType.Length)] +
                         "\n<size=80%><i> Flora: " + abundance[UnityEngine.Random.Range(0, abundance.Length)] +
                         " \\\\ Fauna: " + abundance[UnityEngine.Random.Range(0, abundance.Length)];
 
